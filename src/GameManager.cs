@@ -35,11 +35,11 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Test mode creates its own managers and reads the stage from the PlayerPrefs key "test" or
-    /// from TestStageName. The camera, tutorial and pig sound objects are only found outside test
-    /// mode.
+    /// from TestStageName. The tutorial and pig sound objects are only found outside test mode.
     /// </summary>
     void Awake()
     {
+        cameraPositionController = Camera.main.GetComponent<CameraPositionController>();
         if (IsTestMode)
         {
             GameObject playFabManager = new GameObject("PlayfabManager");
@@ -63,8 +63,6 @@ public class GameManager : MonoBehaviour
             sceneSelectManager = GameObject.Find("SceneSelectManager").GetComponent<SceneSelectManager>();
             pigSound = GameObject.Find("PigSound").GetComponent<PigSound>();
             tutorialManager = GameObject.Find("TutorialManager").GetComponent<TutorialManager>();
-            
-            cameraPositionController = Camera.main.GetComponent<CameraPositionController>();
             
             StageName = sceneSelectManager.currentStageName;
         }

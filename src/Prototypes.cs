@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Prototypes : MonoBehaviour
+namespace Prototypes
 {
-    public class Vectors
+    public static class Vectors
     {
         public static Vector3Int Round(Vector3 vec)
         {
@@ -15,7 +15,7 @@ public class Prototypes : MonoBehaviour
             return new Vector3Int((int)x,(int)y,(int)z);
         }
 
-        public static Vector3 Slide(Vector3 vec,float x=0,float y=0,float z=0)
+        public static Vector3 Slide(this Vector3 vec,float x=0,float y=0,float z=0)
         {
             return new Vector3(vec.x+x,vec.y+y,vec.z+z);
         }

@@ -39,8 +39,8 @@ public class TutorialManager : MonoBehaviour{
 
         if (nextScene.name == "GameScene") {
             // GameScene must contain an active BombExplanation when it loads, because Find does
-            // not see inactive objects.
-            bombExplanation = GameObject.Find("BombExplanation");
+            // not see inactive objects; a later call in the same scene keeps the one found then.
+            if (!bombExplanation) bombExplanation = GameObject.Find("BombExplanation");
             bombExplanation.SetActive(false);
         }
 

@@ -1,0 +1,5 @@
+public enum LogInStatus
+{
+    UnloggedIn,
+    Success,
+}
