@@ -115,8 +115,8 @@ public static class Scenes
         area.gameManager = gameManager;
         area.dropBombClip = Clip("DropBomb");
         area.DisableUserInputSec = 2.5f;
-        // Over the middle column of 1-1, three cells up.
-        var putBomb = Ui("PutBombButton", area.transform, 611, 960, 120, 120, typeof(Image), typeof(Button), typeof(AudioSource), typeof(PutBombButton));
+        // Over the middle column of 1-1, five cells up.
+        var putBomb = Ui("PutBombButton", area.transform, 478, 1208, 120, 120, typeof(Image), typeof(Button), typeof(AudioSource), typeof(PutBombButton));
         putBomb.GetComponent<PutBombButton>().dropBombClip = Clip("DropBomb");
         var itemSprites = Ui("ItemSprites", canvas, 540, 160, 1000, 200);
         var inventory = Add<InventoryManager>("InventoryManager");

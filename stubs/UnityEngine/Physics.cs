@@ -33,10 +33,11 @@ namespace UnityEngine
 
         internal float Top => transform.position.y + size.y / 2;
 
-        internal bool Overlaps(Collider2D other)
+        // Overlapping a collider whose centre is not above this one's.
+        internal bool LandsOn(Collider2D other)
         {
             Vector3 a = transform.position, b = other.transform.position;
-            return Math.Abs(a.x - b.x) < (size.x + other.size.x) / 2 && Math.Abs(a.y - b.y) < (size.y + other.size.y) / 2;
+            return b.y <= a.y && Math.Abs(a.x - b.x) < (size.x + other.size.x) / 2 && a.y - b.y < (size.y + other.size.y) / 2 - 1e-4f;
         }
     }
 
@@ -56,7 +57,8 @@ namespace UnityEngine
         public void AddTorque(float torque, ForceMode2D mode) => angularVelocity += torque / Mass;
 
         // Each body falls and moves by its velocity; one whose enabled collider then overlaps
-        // another is put on top of it, its vertical speed reversed at a third (0 below 0.5).
+        // another below it is put on top of it, its vertical speed reversed at a third, or set to
+        // 0 when it lands slower than 0.5 per s.
         internal static void Step(List<GameObject> active)
         {
             var colliders = active.Select(go => go.GetComponent<Collider2D>()).Where(c => c != null).ToList();
@@ -69,12 +71,11 @@ namespace UnityEngine
 
                 var own = go.GetComponent<Collider2D>();
                 if (own == null || !own.enabled) continue;
-                var under = colliders.Where(c => c != own && c.enabled && own.Overlaps(c)).ToList();
+                var under = colliders.Where(c => c != own && c.enabled && own.LandsOn(c)).ToList();
                 if (under.Count == 0) continue;
                 var p = go.transform.position;
                 go.transform.position = new Vector3(p.x, under.Max(c => c.Top) + own.size.y / 2, p.z);
-                body.velocity.y = -body.velocity.y / 3;
-                if (Math.Abs(body.velocity.y) < 0.5f) body.velocity.y = 0;
+                body.velocity.y = Math.Abs(body.velocity.y) < 0.5f ? 0 : -body.velocity.y / 3;
             }
         }
     }
