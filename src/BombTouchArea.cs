@@ -19,9 +19,10 @@ public class BombTouchArea : MonoBehaviour{
     }
 
     private void Update() {
-        // Input is ignored unless the pointer is over this area; GetTouch(0) needs an active
-        // touch.
-        if (!Functions.CheckPointerOnGameObject(GetTouchScreenPos(), gameObject, true)) return;
+        // Input is ignored unless the pointer is over this area or drags a bomb not yet released;
+        // GetTouch(0) needs an active touch.
+        bool isDragging = gameManager.currentItemObj && !gameManager.currentItemObj.GetComponent<BombController>().isReleased;
+        if (!isDragging && !Functions.CheckPointerOnGameObject(GetTouchScreenPos(), gameObject, true)) return;
 
         // A drag creates the bomb on press, snaps it to whole-unit positions while held, and
         // releases it on lift.
