@@ -32,7 +32,7 @@ public static class Runner
             case "drag": Input.PointerMove(ToScreen(words)); Engine.Frame(); break;
             case "release": Input.PointerUp(); Engine.Frame(); break;
             case "click": Click(rest, output); break;
-            case "type": Type(words[1], string.Join(" ", words.Skip(2)), output); break;
+            case "type": Type(words[1], line.TrimStart().Split(' ', 3).ElementAtOrDefault(2) ?? "", output); break;
             case "key":
                 var key = Enum.Parse<KeyCode>(words[1]);
                 Input.SetKey(key, true);
