@@ -34,10 +34,10 @@ public class JobTests
     }
 
     [Fact]
-    public void ReturningLaunchLogsInWithTheSavedIdAndKeepsPlayerAndCoins()
+    public async System.Threading.Tasks.Task ReturningLaunchLogsInWithTheSavedIdAndKeepsPlayerAndCoins()
     {
         var game = SignedUp("Alice");
-        Playfab.GrantVirtualCurrency(50, "CO").Wait();
+        await Playfab.GrantVirtualCurrency(50, "CO");
         Runner.Start(SceneNames.TitleScene);
         Assert.True(IsActive("ProgressBar"));
         Assert.False(IsActive("SignUpPanel"));
@@ -127,6 +127,7 @@ public class JobTests
     public void FirstClearSavesStatsGrantsCoinsSetsTheMilestoneAndStartsTheAdvanceTutorial()
     {
         var game = Playing("1-1");
+        game.Run("click NextBtn");
         game.Drop(1);
         Assert.True(IsActive("GameClearPanel"));
         Assert.False(IsActive("GameOverPanel"));
@@ -140,6 +141,7 @@ public class JobTests
         Assert.Equal(260, Playfab.player.Wallet["CO"]);
         Assert.Equal("Completed", PlayerPrefs.GetString("MileStone_" + MileStones.ClearedFirstStage));
         Assert.True(IsActive(TutorialNames.SelectSecondStage));
+        Assert.DoesNotContain("[Error]", game.Log.ToString());
     }
 
     [Fact]
@@ -190,6 +192,7 @@ public class JobTests
         game.Drop(0);
         game.Run("click BackToHomeButton", "wait 0.5");
         Assert.Equal(SceneNames.HomeScene, Scene);
+        Assert.DoesNotContain("[Error]", game.Log.ToString());
     }
 
     [Fact]
@@ -265,6 +268,7 @@ public class JobTests
         Assert.Equal("Test", Scene);
         Assert.Equal("1-6", Manager.StageName);
         Assert.Equal(9, Board.Count());
+        Assert.Equal(2.5f, Camera.main.transform.position.x);
     }
 
     [Fact]

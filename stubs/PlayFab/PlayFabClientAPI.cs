@@ -72,9 +72,9 @@ namespace PlayFab
         static Task<PlayFabResult<T>> Fail<T>(PlayFabErrorCode code, string message) =>
             Task.FromResult(new PlayFabResult<T> { Error = new PlayFabError { Error = code, ErrorMessage = message } });
 
-        // Every call but login needs a signed-in account.
+        // Every call but login needs an account of this data folder signed in.
         static Task<PlayFabResult<T>> SignedIn<T>(Func<Account, Task<PlayFabResult<T>>> call) =>
-            Accounts != null && signedIn != null ? call(signedIn) : Fail<T>(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
+            Accounts.Contains(signedIn) ? call(signedIn) : Fail<T>(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
 
         public static Task<PlayFabResult<LoginResult>> LoginWithCustomIDAsync(LoginWithCustomIDRequest request)
         {
