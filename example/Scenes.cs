@@ -105,10 +105,7 @@ public static class Scenes
             AddPrefabManager();
             Add<ServerManager>("ServerManager");
         }
-        else
-        {
-            AddTutorialLoader();
-        }
+        AddTutorialLoader();
 
         var canvas = Ui("Canvas", null, 540, 960, 1080, 1920);
         var area = Ui("BombTouchArea", canvas, 540, 960, 1080, 1920, typeof(Image), typeof(AudioSource), typeof(BombTouchArea)).GetComponent<BombTouchArea>();

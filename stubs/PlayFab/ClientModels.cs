@@ -36,7 +36,6 @@ namespace PlayFab.ClientModels
     public class LoginResult
     {
         public string PlayFabId;
-        public bool NewlyCreated;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
 
@@ -60,10 +59,7 @@ namespace PlayFab.ClientModels
         public string DisplayName;
     }
 
-    public class UpdateUserTitleDisplayNameResult
-    {
-        public string DisplayName;
-    }
+    public class UpdateUserTitleDisplayNameResult { }
 
     public class UpdateUserDataRequest
     {
@@ -90,7 +86,6 @@ namespace PlayFab.ClientModels
 
     public class ModifyUserVirtualCurrencyResult
     {
-        public string VirtualCurrency;
         public int Balance;
     }
 }

@@ -79,10 +79,9 @@ namespace PlayFab
         public static Task<PlayFabResult<LoginResult>> LoginWithCustomIDAsync(LoginWithCustomIDRequest request)
         {
             var account = Accounts.FirstOrDefault(a => a.CustomId == request.CustomId);
-            bool created = account == null && request.CreateAccount == true;
-            if (account == null && !created) return Fail<LoginResult>(PlayFabErrorCode.AccountNotFound, "User not found");
-            if (created)
+            if (account == null)
             {
+                if (request.CreateAccount != true) return Fail<LoginResult>(PlayFabErrorCode.AccountNotFound, "User not found");
                 account = new Account { PlayFabId = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant(), CustomId = request.CustomId };
                 account.VirtualCurrency["CO"] = 0;
                 accounts.Add(account);
@@ -95,7 +94,7 @@ namespace PlayFab
             if (asked.GetPlayerProfile) payload.PlayerProfile = new PlayerProfileModel { DisplayName = account.DisplayName };
             if (asked.GetUserVirtualCurrency) payload.UserVirtualCurrency = new Dictionary<string, int>(account.VirtualCurrency);
             if (asked.GetUserData) payload.UserData = account.Data.ToDictionary(d => d.Key, d => new UserDataRecord { Value = d.Value });
-            return Ok(new LoginResult { PlayFabId = account.PlayFabId, NewlyCreated = created, InfoResultPayload = payload });
+            return Ok(new LoginResult { PlayFabId = account.PlayFabId, InfoResultPayload = payload });
         }
 
         public static Task<PlayFabResult<GetAccountInfoResult>> GetAccountInfoAsync(GetAccountInfoRequest request) => SignedIn(_ =>
@@ -112,7 +111,7 @@ namespace PlayFab
                 return Fail<UpdateUserTitleDisplayNameResult>(PlayFabErrorCode.NameNotAvailable, "Name not available");
             me.DisplayName = request.DisplayName;
             Save();
-            return Ok(new UpdateUserTitleDisplayNameResult { DisplayName = me.DisplayName });
+            return Ok(new UpdateUserTitleDisplayNameResult());
         });
 
         public static Task<PlayFabResult<UpdateUserDataResult>> UpdateUserDataAsync(UpdateUserDataRequest request) => SignedIn(me =>
@@ -133,7 +132,7 @@ namespace PlayFab
             me.VirtualCurrency.TryGetValue(request.VirtualCurrency, out int balance);
             me.VirtualCurrency[request.VirtualCurrency] = balance + request.Amount;
             Save();
-            return Ok(new ModifyUserVirtualCurrencyResult { VirtualCurrency = request.VirtualCurrency, Balance = balance + request.Amount });
+            return Ok(new ModifyUserVirtualCurrencyResult { Balance = balance + request.Amount });
         });
     }
 }
