@@ -102,7 +102,14 @@ public class LibraryTests
         child.transform.position = new Vector3(4, 0, 0);
         Assert.Equal(new Vector3(4, 0, 0), GameObjectUtils.GetObject3DRect(parent).center);
         Assert.Equal(new Bounds(), GameObjectUtils.GetObject3DRect(new GameObject("none")));
-        Assert.Equal(new Color(0.1f, 0.2f, 0.3f, 0.4f), new Color(0.1f, 0.2f, 0.3f, 0.4f).ToVector4().ToColor());
+    }
+
+    [Fact]
+    public void ColorsRoundTripThroughVector4()
+    {
+        var color = new Color(0.1f, 0.2f, 0.3f, 0.4f);
+        Assert.Equal(new Vector4(0.1f, 0.2f, 0.3f, 0.4f), color.ToVector4());
+        Assert.Equal(color, color.ToVector4().ToColor());
     }
 
     [Fact]
@@ -115,26 +122,40 @@ public class LibraryTests
     }
 
     [Fact]
-    public void SmallScriptsLogShowMoveAndLetCellsFall()
+    public void MyLogPrintsTheCallersMethodAndLine()
     {
-        var game = new Game("Test", "1-3");
-        game.Run("wait 1");
+        var game = new Game("Demo");
         MyLog.Print("hello");
-        Assert.Contains("Method:SmallScriptsLogShowMoveAndLetCellsFall|Line:", game.Log.ToString());
+        Assert.Contains("Method:MyLogPrintsTheCallersMethodAndLine|Line:", game.Log.ToString());
         Assert.Contains("Message:hello", game.Log.ToString());
+    }
 
+    [Fact]
+    public void SayHelloShowsThePanel()
+    {
+        new Game("Demo");
         var panel = new GameObject("panel");
         panel.SetActive(false);
         var hello = new GameObject("hello").AddComponent<TutorialMessageManager>();
         hello.panel = panel;
         hello.SayHello();
         Assert.True(panel.activeSelf);
+    }
 
+    [Fact]
+    public void SquareChangeMovesRightAtItsHp()
+    {
+        var game = new Game("Demo");
         var square = new GameObject("square", typeof(Rigidbody2D), typeof(SquareChange));
-        square.GetComponent<Rigidbody2D>().isKinematic = true;
         game.Run("wait 0.04");
         Assert.Equal(5, square.GetComponent<Rigidbody2D>().velocity.x);
+    }
 
+    [Fact]
+    public void UpdateBoardLetsAnEmptyCellTakeTheCellAbove()
+    {
+        var game = new Game("Test", "1-3");
+        game.Run("wait 1");
         var board = Find<BoardManager>("BoardManager");
         var pig = board.board[2][1].Single();
         board.board[1][1] = new List<GameObject>();
