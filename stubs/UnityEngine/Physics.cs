@@ -58,7 +58,8 @@ namespace UnityEngine
 
         // Each body falls and moves by its velocity; one whose enabled collider then overlaps
         // another below it is put on top of it, its vertical speed reversed at a third, or set to
-        // 0 when it lands slower than 0.5 per s.
+        // 0 when it lands slower than 0.5 per s. A body found inside another (put higher than it
+        // stood) leaves at the speed that lifts it that far.
         internal static void Step(List<GameObject> active)
         {
             var colliders = active.Select(go => go.GetComponent<Collider2D>()).Where(c => c != null).ToList();
@@ -66,6 +67,7 @@ namespace UnityEngine
             {
                 var body = go.GetComponent<Rigidbody2D>();
                 if (body == null || body.isKinematic) continue;
+                float startY = go.transform.position.y;
                 body.velocity.y += Gravity * Time.deltaTime;
                 go.transform.position = go.transform.position + (Vector3)(body.velocity * Time.deltaTime);
 
@@ -74,8 +76,10 @@ namespace UnityEngine
                 var under = colliders.Where(c => c != own && c.enabled && own.LandsOn(c)).ToList();
                 if (under.Count == 0) continue;
                 var p = go.transform.position;
-                go.transform.position = new Vector3(p.x, under.Max(c => c.Top) + own.size.y / 2, p.z);
-                body.velocity.y = Math.Abs(body.velocity.y) < 0.5f ? 0 : -body.velocity.y / 3;
+                float y = under.Max(c => c.Top) + own.size.y / 2;
+                go.transform.position = new Vector3(p.x, y, p.z);
+                if (y - startY > 0.01f) body.velocity.y = (float)Math.Sqrt(2 * -Gravity * (y - startY));
+                else body.velocity.y = Math.Abs(body.velocity.y) < 0.5f ? 0 : -body.velocity.y / 3;
             }
         }
     }
