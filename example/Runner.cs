@@ -94,7 +94,7 @@ public static class Runner
         var image = go.GetComponent<Image>();
         var spriteName = sprite?.sprite?.name ?? image?.sprite?.name;
         if (spriteName != null) line += " sprite " + spriteName;
-        if (image != null && image.fillAmount < 1) line += string.Format(CultureInfo.InvariantCulture, " fill {0:0.##}", image.fillAmount);
+        if (image != null && image.GetComponentInParent<ProgressBar>() != null) line += string.Format(CultureInfo.InvariantCulture, " fill {0:0.##}", image.fillAmount);
         var button = go.GetComponent<Button>();
         if (button != null) line += button.enabled && button.interactable ? " [button]" : " [button off]";
         output.WriteLine(line);
