@@ -51,8 +51,8 @@ public static class Runner
     // The active button whose object is NAME (or its copy) or whose label reads NAME.
     static void Click(string name, TextWriter output)
     {
-        var button = Engine.LiveObjects()
-            .Where(go => go.activeInHierarchy && go.GetComponent<Button>() != null)
+        var button = Engine.ActiveObjects()
+            .Where(go => go.GetComponent<Button>() != null)
             .FirstOrDefault(go => go.name == name || go.name == name + "(Clone)" || go.GetComponentInChildren<TextMeshProUGUI>()?.text == name);
         if (button == null)
         {

@@ -65,7 +65,7 @@ public sealed class Game
     public static PlayfabManager Playfab => Find<PlayfabManager>("PlayfabManager");
     public static bool IsActive(string name) => GameObject.Find(name) != null;
     public static IEnumerable<GameObject> Board => Engine.LiveObjects().Where(go => go.activeSelf && go.transform.parent?.gameObject.name == "BoardOrigin");
-    public static IEnumerable<GameObject> Named(string name) => Engine.LiveObjects().Where(go => go.activeInHierarchy && go.name == name);
+    public static IEnumerable<GameObject> Named(string name) => Engine.ActiveObjects().Where(go => go.name == name);
     public static GameObject Item(string id) => Named(id + "(Clone)").Single(go => go.GetComponent<Button>() != null);
     public static (int, int) Cell(GameObject go) => (Vectors.Round(go.transform.position).x, Vectors.Round(go.transform.position).y);
     public static string Text(GameObject go, string child) => go.transform.Find(child).GetComponent<TextMeshProUGUI>().text;

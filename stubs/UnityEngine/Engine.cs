@@ -73,7 +73,7 @@ namespace UnityEngine
             context.RunPosted();
             RunStarts();
             Broadcast("FixedUpdate");
-            Rigidbody2D.Step(LiveObjects().Where(go => go.activeInHierarchy).ToList());
+            Rigidbody2D.Step(ActiveObjects().ToList());
             RunStarts();
             if (input != null) Guard(input);
             Broadcast("Update");
@@ -103,6 +103,9 @@ namespace UnityEngine
 
         // Every live (not asset, not destroyed) object, parents before children, in sibling order.
         public static IEnumerable<GameObject> LiveObjects() => roots.ToList().SelectMany(Subtree);
+
+        // The live objects active in the hierarchy, in the same order.
+        public static IEnumerable<GameObject> ActiveObjects() => LiveObjects().Where(go => go.activeInHierarchy);
 
         internal static IEnumerable<GameObject> Subtree(GameObject go)
         {

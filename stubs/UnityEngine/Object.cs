@@ -66,7 +66,7 @@ namespace UnityEngine
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(go => go.objectName == name && go.activeInHierarchy);
+        public static GameObject Find(string name) => Engine.ActiveObjects().FirstOrDefault(go => go.objectName == name);
 
         public void SetActive(bool value)
         {

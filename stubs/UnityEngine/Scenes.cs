@@ -40,7 +40,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : Behaviour
     {
         public static EventSystem current =>
-            Engine.LiveObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<EventSystem>()).FirstOrDefault(e => e != null && e.enabled);
+            Engine.ActiveObjects().Select(go => go.GetComponent<EventSystem>()).FirstOrDefault(e => e != null && e.enabled);
 
         public GameObject currentSelectedGameObject { get; private set; }
 
@@ -51,8 +51,8 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            raycastResults.AddRange(Engine.LiveObjects()
-                .Where(go => go.activeInHierarchy && go.GetComponent<Image>() != null && go.transform is RectTransform rect && rect.Contains(eventData.position))
+            raycastResults.AddRange(Engine.ActiveObjects()
+                .Where(go => go.GetComponent<Image>() != null && go.transform is RectTransform rect && rect.Contains(eventData.position))
                 .Reverse()
                 .Select(go => new RaycastResult { gameObject = go }));
         }

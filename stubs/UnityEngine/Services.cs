@@ -156,7 +156,7 @@ namespace UnityEngine
 
         // The active camera tagged "MainCamera".
         public static Camera main =>
-            Engine.LiveObjects().Where(go => go.activeInHierarchy && go.tag == "MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+            Engine.ActiveObjects().Where(go => go.tag == "MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
         float UnitsPerPixel => 2 * orthographicSize / Screen.height;
 
