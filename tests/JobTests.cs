@@ -57,7 +57,7 @@ public class JobTests
         Assert.Equal(26, buttons.Count);
         Assert.DoesNotContain("1-1", buttons.Keys);
         Assert.All(buttons.Values, Assert.False);
-        Assert.All(Named("StageSelectRow(Clone)"), row => Assert.InRange(row.transform.childCount, 1, 4));
+        Assert.Equal(new[] { 4, 4, 4, 4, 4, 3 }, Named("StageSelectRow(Clone)").Select(row => row.transform.childCount));
         game.Run("click 1-2", "wait 0.1");
         Assert.Equal(SceneNames.HomeScene, Scene);
         game.Run("click 1-1", "wait 0.1");
@@ -115,9 +115,22 @@ public class JobTests
     {
         var game = Playing("1-1");
         var boxes = Board.Where(go => go.CompareTag("Box")).ToList();
-        game.Drop(0);
+        var pig = Manager.enemies.Single();
+        float pigY = pig.transform.position.y, pigHighest = pigY;
+        bool snapped = false;
+        game.Run("press 0 1", "release");
+        for (int frame = 0; frame < 150; frame++)
+        {
+            game.Run("wait 0.02");
+            pigHighest = System.Math.Max(pigHighest, pig.transform.position.y);
+            // Resting boxes sit just below their cell; only the snap puts them on it.
+            snapped |= boxes.Skip(1).All(box => box.transform.position.y == 0);
+        }
         Assert.Equal(new[] { false, true, true }, boxes.Select(box => box.activeSelf));
-        Assert.True(Manager.enemies.Single().GetComponent<PigController>().isDead);
+        Assert.NotEqual(Color.white, boxes[0].GetComponent<SpriteRenderer>().color);
+        Assert.True(snapped);
+        Assert.True(pig.GetComponent<PigController>().isDead);
+        Assert.True(pigHighest > pigY + 1);
         var popup = Engine.LiveObjects().Single(go => go.name == "CoinPopup(Clone)");
         Assert.Equal("60", popup.GetComponent<CoinUI>().coinAmountText.text);
         Assert.Equal(60 + 200, (int)game.Account["VirtualCurrency"]["CO"]);
@@ -295,6 +308,8 @@ public class JobTests
         logo.GetComponent<AspectRatio>().ManualWidth = 100;
         game.Run("wait 0.02");
         Assert.Equal((100f, 50f), (logo.sizeDelta.x, logo.sizeDelta.y));
-        Assert.InRange(GameObject.Find("Background").transform.position.x, 0f, 1080f);
+        float x = GameObject.Find("Background").transform.position.x;
+        Assert.InRange(x, 0f, 1080f);
+        Assert.NotEqual(540f, x);
     }
 }

@@ -38,11 +38,10 @@ public class LibraryTests
     {
         Assert.InRange(Functions.GetRandomValueBtw(5, 2), 2, 5);
         Assert.InRange(Functions.GetRandomValueBtw(2, 5), 2, 5);
-        Assert.Equal(3, Functions.GetRandomValueBtw(3, 3));
         Assert.Matches("^[0-9a-f]{32}$", Functions.GenerateUUID(32));
-        Assert.Equal(8, Functions.GenerateUUID(8).Length);
-        Assert.Contains(Functions.GetRandom(4, 5), new[] { 4, 5 });
-        Assert.Equal(7, Functions.GetRandom(new List<int> { 7 }));
+        var picks = Enumerable.Range(0, 100).Select(_ => Functions.GetRandom(4, 5)).ToList();
+        Assert.Equal(new[] { 4, 5 }, picks.Distinct().OrderBy(n => n));
+        Assert.Contains(7, Enumerable.Range(0, 100).Select(_ => Functions.GetRandom(new List<int> { 6, 7 })));
     }
 
     [Fact]

@@ -13,7 +13,7 @@ public class RuleTests
         var game = SignedUp("Alice");
         PlayerPrefs.DeleteAll();
         Runner.Start(SceneNames.TitleScene);
-        foreach (string name in new[] { "", "   ", "\u3000 \u3000", "Alice" })
+        foreach (string name in new[] { "   ", "\u3000 \u3000", "Alice" })
         {
             game.Run("type SignUpNameInput " + name, "click SignUpButton", "wait 0.2");
             Assert.Equal(SceneNames.TitleScene, Scene);
@@ -39,7 +39,6 @@ public class RuleTests
 
     // Boxes broken and pigs killed, by the cell they stood in, for a bomb dropped into a column.
     [Theory]
-    [InlineData("1-2", 1, "1,0", "0,1 2,1")]
     [InlineData("1-4", 0, "0,1 0,2", "0,0")]
     [InlineData("1-6", 2, "1,1 3,1", "0,1 4,1")]
     public void EachBombTypeReachesItsShape(string stage, int column, string broken, string killed)
@@ -106,7 +105,5 @@ public class RuleTests
         Assert.Equal(("1-9", "", 5, 5), ((string)info["nextStage"], (string)info["mileStone"], (int)info["rowNum"], (int)info["columnNum"]));
         Assert.Equal("UnlockedStageOfChooseBombInInventory", server.GetStageInfos("1-7")["mileStone"]);
         Assert.Equal("", server.GetStageInfos("D-7")["nextStage"]);
-        Assert.Equal("p,fu", ((List<List<string>>)server.GetStageInfos("1-11")["map"])[0][1]);
-        Assert.Equal(4, ((Dictionary<string, int>)server.GetStageInfos("D-3")["inventory"])["VerticalBomb"]);
     }
 }

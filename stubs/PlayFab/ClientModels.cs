@@ -44,15 +44,7 @@ namespace PlayFab.ClientModels
         public string TitleDisplayName;
     }
 
-    public class UserAccountInfo
-    {
-        public string PlayFabId;
-    }
-
-    public class GetAccountInfoResult
-    {
-        public UserAccountInfo AccountInfo;
-    }
+    public class GetAccountInfoResult { }
 
     public class UpdateUserTitleDisplayNameRequest
     {

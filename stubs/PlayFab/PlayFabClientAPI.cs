@@ -102,7 +102,7 @@ namespace PlayFab
             var account = accounts.FirstOrDefault(a => a.DisplayName == request.TitleDisplayName);
             return account == null
                 ? Fail<GetAccountInfoResult>(PlayFabErrorCode.AccountNotFound, "User not found")
-                : Ok(new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = account.PlayFabId } });
+                : Ok(new GetAccountInfoResult());
         });
 
         public static Task<PlayFabResult<UpdateUserTitleDisplayNameResult>> UpdateUserTitleDisplayNameAsync(UpdateUserTitleDisplayNameRequest request) => SignedIn(me =>

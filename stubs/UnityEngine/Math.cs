@@ -17,8 +17,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -31,8 +29,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Vector3Int
@@ -40,8 +36,6 @@ namespace UnityEngine
         public int x, y, z;
 
         public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
-
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public struct Vector4

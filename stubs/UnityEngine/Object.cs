@@ -16,7 +16,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.objectName = value; else objectName = value; }
         }
 
-        public static GameObject Instantiate(GameObject original) => Engine.Instantiate(original, null, null);
         public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Instantiate(original, parent, null);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, null, position);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Instantiate(original, parent, position);
@@ -121,7 +120,6 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
@@ -134,8 +132,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public bool CompareTag(string t) => owner.tag == t;
     }
 
     public class Behaviour : Component

@@ -48,13 +48,12 @@ namespace UnityEngine
         const float Gravity = -9.81f, Mass = 1f;
 
         public Vector2 velocity;
-        public float angularVelocity;
         public bool isKinematic;
 
         public void AddForce(Vector2 force, ForceMode2D mode) => velocity = velocity + force / Mass;
 
         // Kept only: nothing rotates.
-        public void AddTorque(float torque, ForceMode2D mode) => angularVelocity += torque / Mass;
+        public void AddTorque(float torque, ForceMode2D mode) { }
 
         // Each body falls and moves by its velocity; one whose enabled collider then overlaps
         // another below it is put on top of it, its vertical speed reversed at a third, or set to

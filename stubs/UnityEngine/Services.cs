@@ -189,17 +189,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class InspectorNameAttribute : Attribute
     {
-        public readonly string displayName;
-
-        public InspectorNameAttribute(string displayName) { this.displayName = displayName; }
+        public InspectorNameAttribute(string displayName) { }
     }
 
     public class ScriptableObject : Object { }
