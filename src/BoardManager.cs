@@ -167,10 +167,9 @@ public class BoardManager : MonoBehaviour
                         }
                         else if (obj.CompareTag("Pig"))
                         {
-                            int dist = horizontalDist + verticalDist;
                             // The reward shrinks with distance, for example 60 at distance 1 and
-                            // 30 at distance 2. A pig in the bomb's own cell has distance 0, which
-                            // throws a divide-by-zero.
+                            // 30 at distance 2. A pig in the bomb's own cell counts as distance 1.
+                            int dist = Math.Max(horizontalDist + verticalDist, 1);
                             int amount = 60 / dist;
                             
                             StartCoroutine(coinManager.GenerateCoinUI(amount, obj.transform.position));
@@ -213,8 +212,8 @@ public class BoardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Lets cells fall downward: each empty cell takes the lists of the cells above it. The scan
-    /// keeps going after a match, so a later non-empty cell above overwrites the one taken first.
+    /// Lets cells fall downward: each empty cell takes the list of the nearest non-empty cell above
+    /// it.
     /// </summary>
     public void UpdateBoard()
     {
@@ -244,6 +243,7 @@ public class BoardManager : MonoBehaviour
                         {
                             board[row][collumn] = objs;
                             board[k][collumn] = new List<GameObject>();
+                            break;
                         }
                         k+=1;
                     }

@@ -13,9 +13,9 @@ public class CoinUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The popup is hidden rather than destroyed once it is older than killAt.
+        // The popup is destroyed once it is older than killAt.
         if(lifetime > killAt){
-            gameObject.SetActive(false);
+            Destroy(gameObject);
         }
         lifetime += Time.deltaTime;
         // The rise speeds up with age.

@@ -32,7 +32,7 @@ public class Functions : MonoBehaviour
         }
     }
 
-    public static void Singletonify(Component singleton,Component obj)
+    public static void Singletonify<T>(ref T singleton,T obj) where T : Component
     {
         if(singleton == null)
         {
@@ -55,13 +55,14 @@ public class Functions : MonoBehaviour
         return guidString;
     }
 
+    // One generator for every call, so calls in quick succession still differ.
+    static readonly System.Random random = new System.Random();
+
     /// <summary>
     /// Returns a value between the two bounds whichever is larger; equal bounds return that value.
     /// </summary>
     public static float GetRandomValueBtw(float a,float b)
     {
-        // A new time-seeded Random per call can repeat values when called in quick succession.
-        System.Random random = new System.Random();
         if(b>a)
         {
             float diff = b-a;

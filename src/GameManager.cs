@@ -159,6 +159,12 @@ public class GameManager : MonoBehaviour
     public async void StageClear()
     {
         Debug.Log("Stage Clear");
+        // Test mode has no signed-in player, pig sound or tutorial, so only the clear panel is shown.
+        if (IsTestMode)
+        {
+            panelManager.EnablePanel("GameClearPanel");
+            return;
+        }
         pigSound.StopSound();
         MyLog.Print("Mile Stone to be granted: " + MileStoneWhenClear);
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class PlayfabManager : MonoBehaviour
 {
     [HideInInspector]
-    public PlayfabManager playfabManager;
+    public static PlayfabManager playfabManager;
 
     public PanelManager panelManager;
 
@@ -25,7 +25,7 @@ public class PlayfabManager : MonoBehaviour
 
     void Awake()
     {
-        Functions.Singletonify(playfabManager, this);
+        Functions.Singletonify(ref playfabManager, this);
         PlayFabSettings.staticSettings.TitleId = "YOUR_PLAYFAB_TITLE_ID";
     }
 
@@ -57,6 +57,11 @@ public class PlayfabManager : MonoBehaviour
         };
 
         var result = await PlayFabClientAPI.LoginWithCustomIDAsync(request);
+        if (result.Error != null)
+        {
+            Debug.LogError(result.Error.GenerateErrorReport());
+            return null;
+        }
 
         return customId;
     }
@@ -115,7 +120,7 @@ public class PlayfabManager : MonoBehaviour
             {
                 {"CurrentStage", "1-1"},
                 {"LastClearedStage", ""},
-                {"ClearedStages", JsonUtility.ToJson(new List<string>())}
+                {"ClearedStages", JsonUtility.ToJson(new StageList { Stages = new List<string>() })}
             }
         };
         var result = await PlayFabClientAPI.UpdateUserDataAsync(request);
@@ -131,7 +136,7 @@ public class PlayfabManager : MonoBehaviour
         player.PlayfabID = result.Result.PlayFabId;
         player.Wallet = result.Result.InfoResultPayload.UserVirtualCurrency;
         player.CurrentStage = result.Result.InfoResultPayload.UserData["CurrentStage"].Value;
-        player.ClearedStages = JsonUtility.FromJson<List<string>>(result.Result.InfoResultPayload.UserData["ClearedStages"].Value);
+        player.ClearedStages = JsonUtility.FromJson<StageList>(result.Result.InfoResultPayload.UserData["ClearedStages"].Value).Stages;
         player.LastClearedStage = result.Result.InfoResultPayload.UserData["LastClearedStage"].Value;
     }
 
@@ -209,7 +214,7 @@ public class PlayfabManager : MonoBehaviour
             {
                 { "CurrentStage", stageName },
                 { "LastClearedStage", stageName},
-                { "ClearedStages", JsonUtility.ToJson(player.ClearedStages) },
+                { "ClearedStages", JsonUtility.ToJson(new StageList { Stages = player.ClearedStages }) },
                 { stageName, JsonUtility.ToJson(stageStats) }
             }
         };
@@ -228,7 +233,7 @@ public class PlayfabManager : MonoBehaviour
         };
 
         var result = await PlayFabClientAPI.AddUserVirtualCurrencyAsync(request);
-        if (result.Error != null) { Debug.LogError(result.Error.GenerateErrorReport()); }
+        if (result.Error != null) { Debug.LogError(result.Error.GenerateErrorReport()); return false; }
 
         Debug.Log("Current Balance: " + result.Result.Balance);
 

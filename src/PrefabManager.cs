@@ -11,7 +11,7 @@ using PlayFab.ClientModels;
 /// arrays.
 /// </summary>
 public class PrefabManager : MonoBehaviour{
-    PrefabManager prefabManager;
+    static PrefabManager prefabManager;
 
     [SerializeField] PrefabInfo[] MapPrefabsInfo;
     public Dictionary<string, GameObject> MapPrefabs = new Dictionary<string, GameObject>();
@@ -25,7 +25,7 @@ public class PrefabManager : MonoBehaviour{
 
     private void Awake() {
 
-        Functions.Singletonify(prefabManager, this);
+        Functions.Singletonify(ref prefabManager, this);
 
         // Each id must be unique within its array, because ToDictionary throws on a duplicate key
         // and the rest of Awake would not run.

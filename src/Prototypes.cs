@@ -6,6 +6,8 @@ namespace Prototypes
 {
     public static class Vectors
     {
+        static readonly System.Random random = new System.Random();
+
         public static Vector3Int Round(Vector3 vec)
         {
             // AwayFromZero rounds 2.5 to 3 and -2.5 to -3, not to the even neighbour.
@@ -25,7 +27,6 @@ namespace Prototypes
         /// </summary>
         public static Vector2 GetRandomNormalizedVector2(List<int> shogens)
         {
-            System.Random random = new System.Random();
             var x = (float)random.NextDouble()*2-1;
             var y = (float)random.NextDouble()*2-1;
             if(!shogens.Contains(2) && !shogens.Contains(3))

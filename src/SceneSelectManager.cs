@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Prototypes;
 
 public class SceneSelectManager : MonoBehaviour{
-    [HideInInspector] SceneSelectManager sceneSelectManager;
+    [HideInInspector] static SceneSelectManager sceneSelectManager;
     [HideInInspector] public PanelManager panelManager;
 
     public string currentSceneName;
@@ -13,11 +13,15 @@ public class SceneSelectManager : MonoBehaviour{
     public string currentStageName = "";
 
     private void Awake() {
-        Functions.Singletonify(sceneSelectManager, this);
+        Functions.Singletonify(ref sceneSelectManager, this);
         panelManager = GameObject.Find("PanelManager").GetComponent<PanelManager>();
-        // The handler stays subscribed for the lifetime of this object and records each newly
-        // loaded scene name.
+        // The handler stays subscribed until this object is destroyed and records each newly loaded
+        // scene name.
         SceneManager.sceneLoaded += SceneLoaded;
+    }
+
+    private void OnDestroy() {
+        SceneManager.sceneLoaded -= SceneLoaded;
     }
 
     private void SceneLoaded(Scene nextScene, LoadSceneMode mode) {

@@ -21,6 +21,12 @@ public class Player
     public List<string> ClearedStages; 
 }
 
+// JsonUtility serializes objects only, so a list of stage ids is kept in this wrapper.
+public class StageList
+{
+    public List<string> Stages;
+}
+
 public class StageStats
 {
     /// <summary>
@@ -40,18 +46,19 @@ public class StageStats
 public class ServerManager : MonoBehaviour
 {
     [HideInInspector]
-    public ServerManager serverManager;
+    public static ServerManager serverManager;
 
     /// <summary>
-    /// Field initializers run in declaration order, but ExcelPath is static, so it is set before
-    /// this instance field opens the workbook.
+    /// The engine allows no Application.dataPath during construction, so the workbook is opened in
+    /// Awake.
     /// </summary>
-    private readonly XLWorkbook workbook = new XLWorkbook(ExcelPath);
-    private static string ExcelPath = Application.dataPath + ("/Files/StageInfos.xlsx");
+    private XLWorkbook workbook;
+    private static string ExcelPath => Application.dataPath + ("/Files/StageInfos.xlsx");
 
     private void Awake()
     {
-        Functions.Singletonify(serverManager,this);
+        Functions.Singletonify(ref serverManager,this);
+        workbook = new XLWorkbook(ExcelPath);
         MyLog.Print("datapath: " + Application.dataPath);
     }
 

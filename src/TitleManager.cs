@@ -70,6 +70,12 @@ public class TitleManager : MonoBehaviour{
         progressBar.EnableProgressBar();
 
         PlayFabResult<LoginResult> result = await playfabManager.TrySignUp(signUpTemporaryCustomId, name);
+        // A failed sign-up saves nothing and shows the panel again.
+        if (result == null || result.Error != null) {
+            Debug.LogWarning("Failed to sign up @OnSignUpButtonClicked, title.cs");
+            panelManager.EnablePanel("SignUpPanel");
+            return;
+        }
         // Both ids are saved before LoadGame, so the next launch takes the login branch.
         PlayerPrefs.SetString("CustomID", signUpTemporaryCustomId);
         PlayerPrefs.SetString("PlayfabID", result.Result.PlayFabId);
@@ -77,9 +83,10 @@ public class TitleManager : MonoBehaviour{
     }
 
     public async void LoadGame(PlayFabResult<LoginResult> result) {
-        // A null result is only logged, and loading continues.
-        if (result == null) {
+        // A failed login is logged, and the player stays logged out.
+        if (result == null || result.Error != null) {
             Debug.LogWarning("Failed to load, the login result is empty @LoadGame, title.cs");
+            return;
         }
         playfabManager.InitializePlayer(result);
         playfabManager.logInStatus = LogInStatus.Success;

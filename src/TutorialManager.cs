@@ -9,7 +9,7 @@ using Prototypes;
 using Seldario.TutorialEngine;
 
 public class TutorialManager : MonoBehaviour{
-    TutorialManager tutorialManager;
+    static TutorialManager tutorialManager;
     GameObject bombExplanation;
     public Sprite[] bombExplanationImages;
     string currentTutorial;
@@ -19,7 +19,7 @@ public class TutorialManager : MonoBehaviour{
     private void Awake() {
         // PlayerPrefs values are written as "Completed" and treated as done when they are neither
         // empty nor "null".
-        Functions.Singletonify(tutorialManager, this);
+        Functions.Singletonify(ref tutorialManager, this);
 
         if (DeleteAllTutorialData) {
             foreach (string tutorialName in TutorialNames.TutorialInfos.Keys) {

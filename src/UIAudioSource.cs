@@ -4,12 +4,11 @@ using Prototypes;
 
 public class UIAudioSource : MonoBehaviour{
     AudioSource audioSource;
-    UIAudioSource uiAudioSource;
+    static UIAudioSource uiAudioSource;
 
     private void Awake() {
         audioSource = GetComponent<AudioSource>();
-        // Singletonify receives the field itself, which this class never assigns.
-        Functions.Singletonify(uiAudioSource, this);
+        Functions.Singletonify(ref uiAudioSource, this);
     }
 
     public void PlayClipOnce(AudioClip clip) {

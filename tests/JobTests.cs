@@ -27,7 +27,7 @@ public class JobTests
         Assert.Equal("Alice", (string)account["DisplayName"]);
         Assert.Equal("1-1", (string)account["Data"]["CurrentStage"]);
         Assert.Equal("", (string)account["Data"]["LastClearedStage"]);
-        Assert.Equal("[]", (string)account["Data"]["ClearedStages"]);
+        Assert.Equal("{\"Stages\":[]}", (string)account["Data"]["ClearedStages"]);
         Assert.Equal((string)account["CustomId"], PlayerPrefs.GetString("CustomID"));
         Assert.Equal((string)account["PlayFabId"], PlayerPrefs.GetString("PlayfabID"));
         Assert.Equal("Alice", Playfab.player.DisplayName);
@@ -47,6 +47,11 @@ public class JobTests
         Assert.Equal(50, Playfab.player.Wallet["CO"]);
         Assert.Equal("50", Find<CoinCounter>("CoinCounter").CoinCountText.text);
         Assert.Single(game.Accounts);
+        PlayerPrefs.SetString("CustomID", "unknown");
+        Runner.Start(SceneNames.TitleScene);
+        game.Run("wait 0.5");
+        Assert.Equal(SceneNames.TitleScene, Scene);
+        Assert.DoesNotContain("Exception", game.Log.ToString());
     }
 
     [Fact]
@@ -118,6 +123,7 @@ public class JobTests
         var pig = Manager.enemies.Single();
         float pigY = pig.transform.position.y, pigHighest = pigY;
         bool snapped = false;
+        string coins = null;
         game.Run("press 0 1", "release");
         for (int frame = 0; frame < 150; frame++)
         {
@@ -125,16 +131,18 @@ public class JobTests
             pigHighest = System.Math.Max(pigHighest, pig.transform.position.y);
             // Resting boxes sit just below their cell; only the snap puts them on it.
             snapped |= boxes.Skip(1).All(box => box.transform.position.y == 0);
+            coins ??= Popups.FirstOrDefault()?.GetComponent<CoinUI>().coinAmountText.text;
         }
         Assert.Equal(new[] { false, true, true }, boxes.Select(box => box.activeSelf));
         Assert.NotEqual(Color.white, boxes[0].GetComponent<SpriteRenderer>().color);
         Assert.True(snapped);
         Assert.True(pig.GetComponent<PigController>().isDead);
         Assert.True(pigHighest > pigY + 1);
-        var popup = Engine.LiveObjects().Single(go => go.name == "CoinPopup(Clone)");
-        Assert.Equal("60", popup.GetComponent<CoinUI>().coinAmountText.text);
+        Assert.Equal("60", coins);
         Assert.Equal(60 + 200, (int)game.Account["VirtualCurrency"]["CO"]);
     }
+
+    static System.Collections.Generic.IEnumerable<GameObject> Popups => Engine.LiveObjects().Where(go => go.name == "CoinPopup(Clone)");
 
     [Fact]
     public void FirstClearSavesStatsGrantsCoinsSetsTheMilestoneAndStartsTheAdvanceTutorial()
@@ -149,7 +157,7 @@ public class JobTests
         Assert.True((bool)stats["Cleared"]);
         Assert.Equal(1, (int)stats["ClearedTime"]);
         Assert.InRange((float)stats["ClearGameTime"], 0.5f, 5f);
-        Assert.Equal("[\"1-1\"]", (string)game.Account["Data"]["ClearedStages"]);
+        Assert.Equal("{\"Stages\":[\"1-1\"]}", (string)game.Account["Data"]["ClearedStages"]);
         Assert.Equal("1-1", (string)game.Account["Data"]["LastClearedStage"]);
         Assert.Equal(260, Playfab.player.Wallet["CO"]);
         Assert.Equal("Completed", PlayerPrefs.GetString("MileStone_" + MileStones.ClearedFirstStage));
@@ -255,17 +263,19 @@ public class JobTests
     }
 
     [Fact]
-    public void PathMarkersFollowAHeldBombAndEffectsAndCoinPopupsHide()
+    public void PathMarkersFollowAHeldBombAndEffectsHideAndCoinPopupsGo()
     {
         var game = new Game("Test", "1-2");
         game.Run("wait 1", "press 1 4", "wait 0.5");
         Assert.InRange(Named("BombPathCircle(Clone)").Count(), 4, 6);
-        game.Run("release", "wait 5");
+        game.Run("release");
+        for (int frame = 0; frame < 250 && !Popups.Any(); frame++) game.Run("wait 0.02");
+        var popup = Popups.First();
+        game.Run("wait 5");
         var effects = Engine.LiveObjects().Where(go => go.name.EndsWith("Effect(Clone)")).ToList();
         Assert.Equal(3, effects.Select(go => go.name).Distinct().Count());
         Assert.All(effects, effect => Assert.False(effect.activeSelf));
-        var popup = Engine.LiveObjects().First(go => go.name == "CoinPopup(Clone)");
-        Assert.False(popup.activeSelf);
+        Assert.False(popup);
         Assert.True(popup.transform.position.y > 1.5f);
         Assert.True(popup.GetComponent<SpriteRenderer>().color.a < 0.6f);
     }
@@ -275,12 +285,16 @@ public class JobTests
     {
         var game = new Game("Test");
         Assert.Equal("1-1", Manager.StageName);
+        game.Drop(1);
+        Assert.True(IsActive("GameClearPanel"));
+        Assert.DoesNotContain("Exception", game.Log.ToString());
         game.Run("type StageNameInput 1-6");
         Assert.Equal("1-6", PlayerPrefs.GetString("test"));
         game.Run("click ReloadButton", "wait 0.5");
         Assert.Equal("Test", Scene);
         Assert.Equal("1-6", Manager.StageName);
         Assert.Equal(9, Board.Count());
+        Assert.Single(Named("ServerManager"));
         Assert.Equal(2.5f, Camera.main.transform.position.x);
     }
 

@@ -52,6 +52,30 @@ public class RuleTests
     }
 
     [Fact]
+    public void APigInTheBombsOwnCellDiesForTheNearestReward()
+    {
+        var game = new Game("Test", "1-1");
+        game.Run("wait 1");
+        var pig = Manager.enemies.Single();
+        var bomb = Find<PrefabManager>("PrefabManager").BombPrefabs["NormalBomb"].GetComponent<BombController>();
+        Manager.boardManager.StartCoroutine(Manager.boardManager.ExplodeBomb(pig.transform.position, bomb));
+        game.Run("wait 1");
+        Assert.True(pig.GetComponent<PigController>().isDead);
+        Assert.Equal("60", Named("CoinPopup(Clone)").Single().GetComponent<CoinUI>().coinAmountText.text);
+    }
+
+    [Fact]
+    public void UpdateBoardLetsEachColumnFallIntoItsEmptyCells()
+    {
+        var game = new Game("Test", "1-11");
+        var board = Manager.boardManager.board;
+        var (middle, top) = (board[1][1], board[2][1]);
+        board[0][1] = new List<GameObject>();
+        Manager.boardManager.UpdateBoard();
+        Assert.Equal((middle, top, 0), (board[0][1], board[1][1], board[2][1].Count));
+    }
+
+    [Fact]
     public void DraggingOffTheAreaDestroysTheBombAndNoneComesWithTheTypeUsedUp()
     {
         var game = new Game("Test", "1-3");

@@ -163,6 +163,7 @@ namespace UnityEngine
         {
             if (go.destroyed) return;
             if (IsLive(go)) Deactivate(Subtree(go).Where(o => o.activeInHierarchy).ToList());
+            foreach (var c in Subtree(go).SelectMany(o => o.components).Where(c => c.awoken).ToList()) Send(c, "OnDestroy");
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
             else roots.Remove(go);
             MarkDestroyed(go);

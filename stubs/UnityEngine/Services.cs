@@ -86,9 +86,10 @@ namespace UnityEngine
         static void Save() => File.WriteAllText(file, JsonConvert.SerializeObject(prefs, Formatting.Indented));
     }
 
+    // Objects only, as in Unity: a list or an array has no public fields of its own and gives {}.
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
+        public static string ToJson(object obj) => obj is System.Collections.IEnumerable ? "{}" : JsonConvert.SerializeObject(obj);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
     }
 
