@@ -9,14 +9,14 @@ public class AdvanceToNextStageButto : MonoBehaviour{
         sceneSelectManager = GameObject.Find("SceneSelectManager").GetComponent<SceneSelectManager>();
         gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
         gameObject.GetComponent<Button>().onClick.AddListener(() => {
-            OnBackToHomeButtonClicked();
+            OnAdvanceToNextStageButtonClicked();
         });
     }
 
     /// <summary>
-    /// Despite the name, this loads GameScene with the next stage.
+    /// Loads GameScene with the next stage.
     /// </summary>
-    private void OnBackToHomeButtonClicked() {
+    private void OnAdvanceToNextStageButtonClicked() {
         sceneSelectManager.StartLoadScene("GameScene", gameManager.NextStageName);
     }
 }

@@ -61,10 +61,10 @@ public class BoardManager : MonoBehaviour
         for (int rowCount = 0; rowCount < BoardSize.y; rowCount++)
         {
             board[rowCount] = new Dictionary<int, List<GameObject>>();
-            for (int collumnC = 0; collumnC < BoardSize.x; collumnC++)
+            for (int columnCount = 0; columnCount < BoardSize.x; columnCount++)
             {
                 List<GameObject> objects = new List<GameObject>();
-                board[rowCount][collumnC] = objects;
+                board[rowCount][columnCount] = objects;
             }
         }
 
@@ -122,12 +122,12 @@ public class BoardManager : MonoBehaviour
         List<GameObject> objects2Inactivate = new List<GameObject>();
 
         // ensure to get all objects in the range of the bomb
-        for (int collumn = 0; collumn < BoardSize.y; collumn++)
+        for (int row = 0; row < BoardSize.y; row++)
         {
 
-            for (int row = 0; row < BoardSize.x; row++)
+            for (int column = 0; column < BoardSize.x; column++)
             {
-                var objects = board[collumn][row];
+                var objects = board[row][column];
                 List<GameObject> rmList = new List<GameObject>();
 
                 for (int i = 0; i < objects.Count; i++)
@@ -185,7 +185,7 @@ public class BoardManager : MonoBehaviour
                 // while it is being indexed.
                 foreach (var obj in rmList)
                 {
-                    board[collumn][row].Remove(obj);
+                    board[row][column].Remove(obj);
                     objects2Inactivate.Add(obj);
                 }
             }
@@ -221,9 +221,9 @@ public class BoardManager : MonoBehaviour
 
         for (int row = 0; row < BoardSize.y; row++)
         {
-            for (int collumn = 0; collumn < BoardSize.x; collumn++)
+            for (int column = 0; column < BoardSize.x; column++)
             {
-                var objects = board[row][collumn]; // objectslist
+                var objects = board[row][column]; // objectslist
                 foreach(var obj in objects){
                     if(!(bool)obj)
                     {
@@ -238,11 +238,11 @@ public class BoardManager : MonoBehaviour
                         
                         
                         if(k >= BoardSize.y)break;
-                        var objs = board[k][collumn];
+                        var objs = board[k][column];
                         if(objs.Count != 0)
                         {
-                            board[row][collumn] = objs;
-                            board[k][collumn] = new List<GameObject>();
+                            board[row][column] = objs;
+                            board[k][column] = new List<GameObject>();
                             break;
                         }
                         k+=1;
@@ -259,9 +259,9 @@ public class BoardManager : MonoBehaviour
     {
         for (int row = 0; row < BoardSize.y; row++)
         {
-            for (int collumn = 0; collumn < BoardSize.x; collumn++)
+            for (int column = 0; column < BoardSize.x; column++)
             {
-                var objects = board[row][collumn];
+                var objects = board[row][column];
                 foreach (var obj in objects)
                 {
                     obj.transform.position = Vectors.Round(obj.transform.position);

@@ -34,17 +34,16 @@ public class CoinCounter : MonoBehaviour
         }
         else
         {
-            // Moves half the gap plus one per frame, e.g. 0 shown? no: 10 to 100 gives 46, then
-            // 73.
-            int diffAbs = (targetCoinCount - currentCoinCount)/2 + 1;
+            // Moves half the gap plus one per frame; for example, 10 to 100 gives 56, then 79.
+            int step = (targetCoinCount - currentCoinCount)/2 + 1;
             // Small gaps snap to the target so the count always ends exactly on it.
-            if (Mathf.Abs(diffAbs) <= 2)
+            if (Mathf.Abs(step) <= 2)
             {
                 CoinCountText.text = targetCoinCount.ToString();
             }
             else
             {
-                CoinCountText.text = (currentCoinCount + diffAbs).ToString();
+                CoinCountText.text = (currentCoinCount + step).ToString();
             }
         }
     }

@@ -42,14 +42,14 @@ public class GameManager : MonoBehaviour
         cameraPositionController = Camera.main.GetComponent<CameraPositionController>();
         if (IsTestMode)
         {
-            GameObject playFabManager = new GameObject("PlayfabManager");
-            playfabManager = playFabManager.AddComponent<PlayfabManager>();
+            GameObject playfabManagerObj = new GameObject("PlayfabManager");
+            playfabManager = playfabManagerObj.AddComponent<PlayfabManager>();
             GameObject sceneManagerObj = new GameObject("SceneSelectManager");
             sceneSelectManager = sceneManagerObj.AddComponent<SceneSelectManager>();
             
-            var pstorage = PlayerPrefs.GetString("test","");
-            if(!string.IsNullOrEmpty(pstorage)){
-                StageName = pstorage;
+            var savedStageName = PlayerPrefs.GetString("test","");
+            if(!string.IsNullOrEmpty(savedStageName)){
+                StageName = savedStageName;
             }
             else{
                 StageName = TestStageName;

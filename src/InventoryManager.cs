@@ -57,11 +57,11 @@ public class InventoryManager : MonoBehaviour
                 // selected instead; if none remain, currentItem stays on the empty item.
                 if(gameManager.currentItem == id)
                 {
-                    foreach(var inventory in gameManager.inventory)
+                    foreach(var item in gameManager.inventory)
                     {
-                        if(inventory.Value >= 1)
+                        if(item.Value >= 1)
                         {
-                            autoSelectItemButton(inventory.Key);
+                            autoSelectItemButton(item.Key);
                             break;
                         }
                     }
@@ -74,11 +74,11 @@ public class InventoryManager : MonoBehaviour
     {
         gameManager.currentItem=item;
         // The frame follows the EventSystem's selected object, which is the clicked button.
-        GameObject selecttedObj = eventSystem.currentSelectedGameObject;
+        GameObject selectedObj = eventSystem.currentSelectedGameObject;
         foreach(var id in SelectItemButtons.Keys)
         {
             GameObject obj = SelectItemButtons[id];
-            obj.transform.Find("SelectedFrame").gameObject.SetActive(obj == selecttedObj);
+            obj.transform.Find("SelectedFrame").gameObject.SetActive(obj == selectedObj);
         }
     }
 

@@ -145,12 +145,12 @@ public class PlayfabManager : MonoBehaviour
     public async Task<StageStats> GetStageStats(string stageName)
     {
         Debug.Log(stageName + "@GetStageStats");
-        GetUserDataRequest gerDataRequest = new GetUserDataRequest
+        GetUserDataRequest getDataRequest = new GetUserDataRequest
         {
             Keys = new List<string> { stageName }
         };
 
-        var result = await PlayFabClientAPI.GetUserDataAsync(gerDataRequest);
+        var result = await PlayFabClientAPI.GetUserDataAsync(getDataRequest);
 
         if (result.Error != null)
         {
