@@ -22,7 +22,7 @@ public class BoardManager : MonoBehaviour
     public Transform FloorTr;
     public Transform BoardOriginTr;
     public PrefabInfo[] PrefabInfos;
-    public float cellWidth = (float)1; // マスの幅を変えたい場合に調整
+    public float cellWidth = 1f; // マスの幅を変えたい場合に調整
 
     private Vector2 currentInstancePosition;
     private Dictionary<string,GameObject> PrefabInfosDict = new Dictionary<string, GameObject> ();
@@ -78,7 +78,7 @@ public class BoardManager : MonoBehaviour
                 var objectNameInfo = objectNameInfoList[columnCount];
 
                 // emptyでなければ
-                if ((string)objectNameInfo != "n")
+                if (objectNameInfo != "n")
                 {
                     string[] objectNames = objectNameInfo.Split(",");
                     foreach (string objectName in objectNames)
@@ -173,7 +173,7 @@ public class BoardManager : MonoBehaviour
                             int amount = 60 / dist;
                             
                             StartCoroutine(coinManager.GenerateCoinUI(amount, obj.transform.position));
-                            gameManager.GrantCurrencyInGame(amount,"CO",(Vector2)obj.transform.position);
+                            gameManager.GrantCurrencyInGame(amount,"CO",obj.transform.position);
 
                             StartCoroutine(obj.GetComponent<PigController>().Die(bombCon.BombEffectTime - 0.35f, dist));
                             Debug.Log("Pig in the bomb range");
@@ -225,7 +225,7 @@ public class BoardManager : MonoBehaviour
             {
                 var objects = board[row][column]; // objectslist
                 foreach(var obj in objects){
-                    if(!(bool)obj)
+                    if(!obj)
                     {
                         Debug.LogWarning("Null in board cell");
                     }

@@ -51,8 +51,7 @@ public class Functions : MonoBehaviour
     public static string GenerateUUID(int length)
     {
         System.Guid guid = System.Guid.NewGuid();
-        string guidString = guid.ToString().Replace("-","").Substring(0,length);
-        return guidString;
+        return guid.ToString().Replace("-","").Substring(0,length);
     }
 
     // One generator for every call, so calls in quick succession still differ.

@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
         if(!IsTestMode){
             stageStats = await playfabManager.GetStageStats(StageName);
             // Every load of the scene counts as one attempt, reloads included.
-            var res = await playfabManager.AddUserAttempt(StageName,stageStats);
+            await playfabManager.AddUserAttempt(StageName,stageStats);
             Debug.Log("stagestats loaded! Attempt: " + stageStats.Attempt);
         }
 
@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
     public async void GrantCurrencyInGame(int amount,string currency,Vector2 pos)
     {
         // The result is ignored, and pos is not used.
-        bool result = await playfabManager.GrantVirtualCurrency(amount,currency);
+        await playfabManager.GrantVirtualCurrency(amount,currency);
     }
 
 }

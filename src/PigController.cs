@@ -39,7 +39,7 @@ public class PigController : MonoBehaviour
 
         // The knock-back is biased upward and divided by the distance from the bomb, so closer
         // pigs fly harder. A distance of 0 gives infinite or NaN components.
-        forceVec = (((Vector2)forceVec + Vector2.up ).normalized * DieForce) / distFromBomb;
+        forceVec = ((forceVec + Vector2.up ).normalized * DieForce) / distFromBomb;
 
         rb.AddForce(forceVec,ForceMode2D.Impulse);
         rb.AddTorque(Functions.GetRandomValueBtw(DieTorque,-DieTorque),ForceMode2D.Impulse);

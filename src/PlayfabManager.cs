@@ -38,8 +38,7 @@ public class PlayfabManager : MonoBehaviour
             CreateAccount = false,
             InfoRequestParameters = DefaultInfoParams
         };
-        var result = await PlayFabClientAPI.LoginWithCustomIDAsync(request);
-        return result;
+        return await PlayFabClientAPI.LoginWithCustomIDAsync(request);
     }
 
     // カスタムIDを発行してアカウントを作る

@@ -9,7 +9,7 @@ public class ReloadButton : MonoBehaviour{
     private void Start() {
         gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
         StageNameInput = GameObject.Find("StageNameInput").GetComponent<InputField>();
-        StageNameInput.text = GameObject.Find("GameManager").GetComponent<GameManager>().StageName;
+        StageNameInput.text = gameManager.StageName;
         // The listener saves the field's text under the key "test" on every edit.
         StageNameInput.onValueChanged.AddListener((string text) => {
             PlayerPrefs.SetString("test", StageNameInput.text);
